@@ -21,7 +21,7 @@ namespace BlobStorage
                 CloudBlobContainer cloudBlobContainer = cloudBlobClient.GetContainerReference(cont);
                 cloudBlobContainer.CreateIfNotExists(BlobContainerPublicAccessType.Off, null, null);
                 CloudBlockBlob blockBlobReference = cloudBlobContainer.GetBlockBlobReference(cont + "/XMLS/" + filename);
-                blockBlobReference.UploadFromStream(file, condition: null, options: null, operationContext: null);
+                blockBlobReference.UploadFromStream(file, accessCondition: null, options: null, operationContext: null);
                 flag = true;
             }
             catch(System.Exception)
