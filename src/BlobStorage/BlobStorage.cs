@@ -34,9 +34,8 @@ namespace BlobStorage
         public List<BlobItem> GetListBlobs(string conx, string cont)
         {
             var result = new List<BlobItem>();
-            var connectionString = conx;
 
-            BlobContainerClient containerClient = new BlobContainerClient(connectionString, cont);
+            BlobContainerClient containerClient = new BlobContainerClient(conx, cont);
 
             var blobs = containerClient.GetBlobs();
 
@@ -52,9 +51,7 @@ namespace BlobStorage
         {
             MemoryStream ms = new MemoryStream();
 
-            var connectionString = conx;
-
-            BlobContainerClient containerClient = new BlobContainerClient(connectionString, cont);
+            BlobContainerClient containerClient = new BlobContainerClient(conx, cont);
 
             BlobClient blobClient = containerClient.GetBlobClient(name);
 
@@ -69,9 +66,7 @@ namespace BlobStorage
         {
             MemoryStream ms = new MemoryStream();
 
-            var connectionString = conx;
-
-            BlobContainerClient containerClient = new BlobContainerClient(connectionString, cont);
+            BlobContainerClient containerClient = new BlobContainerClient(conx, cont);
 
             BlobClient blobClient = containerClient.GetBlobClient(name);
 
@@ -86,9 +81,7 @@ namespace BlobStorage
             BlobList bl = new BlobList();
             bl.list = new List<Blob>();
 
-            var connectionString = conx;
-
-            BlobContainerClient containerClient = new BlobContainerClient(connectionString, cont);
+            BlobContainerClient containerClient = new BlobContainerClient(conx, cont);
 
             foreach(string n in names)
             {
