@@ -13,7 +13,7 @@ namespace BlobStorage
     {
         public bool UploadFile(string conx, string cont, string filename, Stream file)
         {
-            bool flag = false;
+            bool uploaded = false;
             try
             {
                 CloudStorageAccount cloudStorageAccount = CloudStorageAccount.Parse(conx);
@@ -22,13 +22,13 @@ namespace BlobStorage
                 cloudBlobContainer.CreateIfNotExists(BlobContainerPublicAccessType.Off, null, null);
                 CloudBlockBlob blockBlobReference = cloudBlobContainer.GetBlockBlobReference(cont + "/XMLS/" + filename);
                 blockBlobReference.UploadFromStream(file, accessCondition: null, options: null, operationContext: null);
-                flag = true;
+                uploaded = true;
             }
             catch(System.Exception)
             {
                 
             }
-            return flag;
+            return uploaded;
         }
 
         public List<BlobItem> GetListBlobs(string conx, string cont)
